@@ -117,7 +117,7 @@ namespace RM2MP3 {
             File.Create(dataFolder + "\\ffmpegargs.txt").Close();
             Console.WriteLine("test");
             StreamWriter writer = new StreamWriter(dataFolder + "\\ffmpegargs.txt");
-            writer.WriteLine(limitArgs + "-ab 160k -i \"" + this.textBox1.Text + "\" -y \"" + dialog.FileName + "\"");
+            writer.WriteLine(limitArgs + "-i \"" + this.textBox1.Text + "\" -ab 160k -y \"" + dialog.FileName + "\"");
             writer.Close();
             // The progress file is emptied before the helper starts, so a value left from an
             // earlier job is never shown.
