@@ -136,6 +136,11 @@ namespace RM2MP3 {
         private void dTimer_Tick(object sender, EventArgs e) {
             if (this.p.HasExited) {
                 this.dTimer.Stop();
+                // The helper ends with ffmpeg's exit code, which is not 0 when the conversion failed.
+                if (this.p.ExitCode != 0) {
+                    MessageBox.Show("Conversion failed.");
+                    return;
+                }
                 MessageBox.Show("Conversion completed successfully.");
                 if (!this.IsRegistered) {
                     MessageBox.Show("Since you have not registered, only 3 minutes of the source file has been converted.");

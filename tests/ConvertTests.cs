@@ -14,6 +14,8 @@ namespace RM2MP3.Tests {
         
         private string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         
+        private int helperExitCode;
+        
         public ConvertTests() {
             Directory.CreateDirectory(this.folder);
         }
@@ -23,15 +25,17 @@ namespace RM2MP3.Tests {
             string input = Path.Combine(this.folder, "in.rm");
             this.Run("ffmpeg", "-v quiet -f lavfi -i sine=duration=5 -c:a ac3 \"" + input + "\"");
             string progress = this.Convert(input);
+            Assert.Equal(0, this.helperExitCode);
             Assert.True(File.Exists(Path.Combine(this.folder, "out.mp3")));
             Assert.InRange(double.Parse(progress), 0.95d, 1.05d);
         }
         
         [Fact]
-        public void InputThatIsNotMediaEndsTheHelperWithNoProgress() {
+        public void InputThatIsNotMediaEndsTheHelperWithAnErrorAndNoProgress() {
             string input = Path.Combine(this.folder, "in.rm");
             File.WriteAllText(input, "not media");
             string progress = this.Convert(input);
+            Assert.NotEqual(0, this.helperExitCode);
             double number;
             Assert.False(double.TryParse(progress, out number));
         }
@@ -45,16 +49,17 @@ namespace RM2MP3.Tests {
             File.WriteAllText(dataFolder + "\\ffmpegargs.txt", "-i \"" + input + "\" -ab 160k -y \"" + Path.Combine(this.folder, "out.mp3") + "\"\n");
             File.WriteAllText(dataFolder + "\\per.txt", "");
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            this.Run("watchprocess.exe", null);
+            this.helperExitCode = this.Run("watchprocess.exe", null);
             return File.ReadAllText(dataFolder + "\\per.txt");
         }
         
-        private void Run(string fileName, string arguments) {
+        private int Run(string fileName, string arguments) {
             Process process = new Process();
             process.StartInfo.FileName = fileName;
             process.StartInfo.Arguments = arguments;
             process.Start();
             Assert.True(process.WaitForExit(60000));
+            return process.ExitCode;
         }
         
         public void Dispose() {

@@ -10,11 +10,12 @@ namespace RM2MP3 {
     
     /// <summary>
     /// WatchProcess: runs ffmpeg with the command line that Window1 writes to ffmpegargs.txt and
-    /// writes its progress, as a fraction of the input's length, to per.txt until ffmpeg exits.
+    /// writes its progress, as a fraction of the input's length, to per.txt until ffmpeg exits; it
+    /// ends with ffmpeg's exit code.
     /// </summary>
     public static class WatchProcess {
         
-        public static void Main() {
+        public static int Main() {
             string dataFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Soltedor";
             StreamReader reader = new StreamReader(dataFolder + "\\ffmpegargs.txt");
             string args = reader.ReadLine();
@@ -52,6 +53,7 @@ namespace RM2MP3 {
                 line.Length = 0;
             }
             ffmpeg.WaitForExit();
+            return ffmpeg.ExitCode;
         }
         
         // The seconds in "hh:mm:ss.xx" after the name in the line, or -1 where there are none.
