@@ -25,7 +25,7 @@ namespace RM2MP3 {
         
         private System.Windows.Forms.Timer dTimer = new System.Windows.Forms.Timer();
         
-        private Process p = new Process();
+        private Process watchProcess = new Process();
         
         private string MainDirectory = Environment.CurrentDirectory;
         
@@ -129,15 +129,15 @@ namespace RM2MP3 {
             // File dialogs can change the working directory. It is restored so the relative helper
             // name resolves against the startup folder.
             Environment.CurrentDirectory = this.MainDirectory;
-            this.p.StartInfo.FileName = "watchprocess.exe";
-            this.p.Start();
+            this.watchProcess.StartInfo.FileName = "watchprocess.exe";
+            this.watchProcess.Start();
         }
         
         private void dTimer_Tick(object sender, EventArgs e) {
-            if (this.p.HasExited) {
+            if (this.watchProcess.HasExited) {
                 this.dTimer.Stop();
                 // The helper ends with ffmpeg's exit code, which is not 0 when the conversion failed.
-                if (this.p.ExitCode != 0) {
+                if (this.watchProcess.ExitCode != 0) {
                     MessageBox.Show("Conversion failed.");
                     return;
                 }
