@@ -45,12 +45,12 @@ namespace RM2MP3 {
             this.OriginalHeight = this.ActualHeight;
             Console.WriteLine(this.OriginalWidth.ToString() + this.OriginalHeight.ToString());
             this.dTimer.Interval = 100;
-            this.dTimer.Tick += new EventHandler(this.dTimer_Tick);
+            this.dTimer.Tick += this.dTimer_Tick;
             this.WindowState = WindowState.Maximized;
         }
         
         private void Window_SizeChanged(object sender, SizeChangedEventArgs e) {
-            Console.WriteLine(string.Concat(new object[] { this.Width, " ", this.Height, " ", DateTime.Now.ToString() }));
+            Console.WriteLine(this.Width + " " + this.Height + " " + DateTime.Now.ToString());
             Console.WriteLine(this.ActualWidth);
             if (this.OriginalWidth == 0d || this.OriginalHeight == 0d) {
                 return;
